@@ -1,0 +1,176 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security;
+using System.Threading;
+
+namespace Twins.Core;
+
+/// <summary>
+/// Walks every root into FileItems. A few threads, up to one per core,
+/// pulling directories off a shared stack.
+/// </summary>
+public sealed partial class Walker
+{
+    public const long MinPhotoBytes = 10 * 1024;
+
+    private readonly ScanOptions _o;
+    private readonly ScanProgress _p;
+    private readonly Pause _pause;
+    private readonly CancellationToken _cancel;
+    private int _pending;
+    private readonly HashSet<string> _exclude = new(StringComparer.OrdinalIgnoreCase);
+    private readonly BlockingCollection<Dir> _queue = new(new ConcurrentStack<Dir>());
+    private readonly List<FileItem> _all = new();
+
+    private Walker(ScanOptions o, ScanProgress p, Pause pause, CancellationToken cancel)
+    {
+        _o = o;
+        _p = p;
+        _pause = pause;
+        _cancel = cancel;
+    }
+
+    public static string Normalise(string path)
+    {
+        var full = Path.GetFullPath(path.Trim());
+        // A root without its backslash is a relative path in Windows terms.
+        return full.Length == 2 && full[1] == ':' ? full + '\\' :
+            full.Length <= 3 ? full : full.TrimEnd('\\');
+    }
+
+    private static bool Inside(string path, string folder) =>
+        path.Equals(folder, StringComparison.OrdinalIgnoreCase) ||
+        path.StartsWith(folder.EndsWith('\\') ? folder : folder + '\\', StringComparison.OrdinalIgnoreCase);
+
+    public static List<string> Roots(ScanOptions o, List<string>? notes = null)
+    {
+        var roots = new List<string>();
+        foreach (var raw in o.Roots)
+        {
+            string r;
+            try { r = Normalise(raw); }
+            catch { notes?.Add($"{raw} is not a valid path."); continue; }
+
+            if (!Directory.Exists(r))
+            {
+                notes?.Add($"{r} was not found and was left out.");
+                continue;
+            }
+            var sys = Skip.SystemLocation(r);
+            if (sys is not null)
+            {
+                notes?.Add($"{r} is in a system location ({sys}) and was left out.");
+                continue;
+            }
+            roots.Add(r);
+        }
+
+        roots = roots.Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+
+        // D:\ and D:\Photos together would double every file under Photos, and
+        // every group would say the same location twice.
+        return roots.Where(r => !roots.Any(other => !other.Equals(r, StringComparison.OrdinalIgnoreCase) && Inside(r, other))).ToList();
+    }
+
+    public static List<FileItem> Run(ScanOptions o, ScanProgress p, Pause pause, CancellationToken cancel)
+    {
+        var w = new Walker(o, p, pause, cancel);
+
+        foreach (var f in o.Exclude)
+        {
+            try { w._exclude.Add(Normalise(f)); } catch { }
+        }
+
+        var roots = Roots(o, p.Notes);
+        if (roots.Count == 0)
+        {
+            return w._all;
+        }
+
+        foreach (var r in roots)
+        {
+            if (!w._exclude.Contains(r))
+            {
+                Interlocked.Increment(ref w._pending);
+                w._queue.Add(new Dir(r));
+            }
+        }
+        if (w._pending == 0)
+        {
+            return w._all;
+        }
+
+        int workers = Math.Clamp(Environment.ProcessorCount, 2, 8);
+        var threads = new Thread[workers];
+        Exception? failure = null;
+        for (int i = 0; i < workers; i++)
+        {
+            threads[i] = new Thread(() =>
+            {
+                try
+                {
+                    w.Work();
+                }
+                catch (Exception e)
+                {
+                    failure ??= e;
+                    w._queue.CompleteAdding();
+                }
+            })
+            { IsBackground = true, Name = "Twins walk" };
+            threads[i].Start();
+        }
+        foreach (var t in threads)
+        {
+            t.Join();
+        }
+
+        cancel.ThrowIfCancellationRequested();
+        if (failure is not null)
+        {
+            throw failure;
+        }
+        return w._all;
+    }
+
+    private void Work()
+    {
+        // Each worker collects its own list, merged at the end.
+        var local = new List<FileItem>();
+        try
+        {
+            foreach (var dir in _queue.GetConsumingEnumerable())
+            {
+                try
+                {
+                    if (_cancel.IsCancellationRequested)
+                    {
+                        continue;
+                    }
+                    _pause.Wait(_cancel);
+                    List(dir, local);
+                }
+                catch (OperationCanceledException)
+                {
+                    // Cancelled mid-directory: keep what was found so far.
+                }
+                finally
+                {
+                    // The thread that drains the last directory closes the
+                    // queue, so idle workers are not waiting forever.
+                    if (Interlocked.Decrement(ref _pending) == 0 || _cancel.IsCancellationRequested)
+                    {
+                        _queue.CompleteAdding();
+                    }
+                }
+            }
+        }
+        finally
+        {
+            lock (_all) _all.AddRange(local);
+        }
+    }
+}

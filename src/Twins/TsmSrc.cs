@@ -1,0 +1,5 @@
+using TsmRTE;
+
+namespace Twins
+{
+}
