@@ -374,3 +374,25 @@ public sealed class CleanupRow
 }
 
 public sealed record CleanupItem(long Id, string Source, string Target, long Size, string Status);
+
+/// <summary>What a clean-up would do, counted before it starts.</summary>
+public sealed class CleanSummary
+{
+    public CleanAction Action;
+    public int Files, Groups, CannotLink;
+    public long Bytes;
+    /// <summary>Each folder that loses files, the one losing the most bytes first.</summary>
+    public List<(string Folder, int Items, long Bytes)> Folders = [];
+}
+
+/// <summary>What a clean-up did, and each file it left alone with the reason.</summary>
+public sealed class CleanResult
+{
+    public CleanAction Action;
+    public int Done;
+    public long Bytes;
+    public long HistoryId;
+    public List<CleanSkip> Skipped = [];
+}
+
+public sealed record CleanSkip(string Path, string Reason);

@@ -361,6 +361,28 @@ public static partial class Finder
         }
     }
 
+    // The whole file, read in pieces of ReadSize, each piece reported as read.
+    public static Hash HashAll(string path, long size, Action<long> read, Pause pause,
+        CancellationToken cancel)
+    {
+        using var h = Open(path);
+        if (RandomAccess.GetLength(h) != size)
+            throw new IOException("The file changed while it was being scanned.");
+
+        using var sha = IncrementalHash.CreateHash(HashAlgorithmName.SHA256);
+        var buf = new byte[ReadSize];
+        for (long at = 0; at < size; at += ReadSize)
+        {
+            // Waits here while the scan is paused, and ends early on cancellation.
+            pause.Wait(cancel);
+            int count = (int)Math.Min(ReadSize, size - at);
+            Fill(h, buf.AsSpan(0, count), at);
+            sha.AppendData(buf, 0, count);
+            read(count);
+        }
+        return Hash.From(sha.GetHashAndReset());
+    }
+
     // Compares two files byte for byte.
     public static bool SameBytes(string a, string b, CancellationToken cancel = default)
     {

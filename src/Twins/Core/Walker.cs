@@ -136,6 +136,88 @@ public sealed partial class Walker
         return w._all;
     }
 
+    /// <summary>
+    /// Offline, or fetched from the cloud when opened or read: an online-only file whose
+    /// reading would download it.
+    /// </summary>
+    private const FileAttributes Cloud =
+        FileAttributes.Offline | (FileAttributes)0x40000 | (FileAttributes)0x400000;
+
+    /// <summary>
+    /// Lists one folder: its files into <paramref name="into"/>, its subfolders onto the queue.
+    /// </summary>
+    private void List(Dir dir, List<FileItem> into)
+    {
+        FileSystemInfo[] entries;
+        try
+        {
+            entries = new DirectoryInfo(dir.Path).GetFileSystemInfos();
+        }
+        catch (Exception e) when (e is UnauthorizedAccessException or SecurityException or IOException)
+        {
+            Interlocked.Increment(ref _p.Denied);
+            return;
+        }
+        Interlocked.Increment(ref _p.Folders);
+        _p.Current = dir.Path;
+
+        foreach (var e in entries)
+        {
+            _cancel.ThrowIfCancellationRequested();
+            // A cloud placeholder is a reparse point too, so it is told apart first.
+            if ((e.Attributes & Cloud) != 0)
+            {
+                Interlocked.Increment(ref _p.SkippedCloud);
+                continue;
+            }
+            if ((e.Attributes & FileAttributes.ReparsePoint) != 0)
+            {
+                Interlocked.Increment(ref _p.SkippedLinks);
+                continue;
+            }
+
+            if (e is DirectoryInfo d)
+            {
+                if (Skip.IsSystemFolder(dir.Path, d.Name, d.FullName))
+                {
+                    Interlocked.Increment(ref _p.SkippedSystem);
+                    continue;
+                }
+                if (_exclude.Contains(d.FullName))
+                {
+                    Interlocked.Increment(ref _p.SkippedExcluded);
+                    continue;
+                }
+                // Counted before it is queued, so the count cannot reach zero while it waits.
+                Interlocked.Increment(ref _pending);
+                _queue.Add(new Dir(d.FullName));
+                continue;
+            }
+
+            var f = (FileInfo)e;
+            Interlocked.Increment(ref _p.Files);
+            var kind = Kinds.Of(f.Name);
+            bool exact = f.Length >= _o.MinSize && (_o.Type is null || _o.Type == kind);
+            bool photo = _o.Similar && Kinds.Decodable(f.Name) && f.Length >= MinPhotoBytes;
+            if (!exact && !photo)
+            {
+                continue;
+            }
+            into.Add(new FileItem
+            {
+                Dir = dir,
+                Name = f.Name,
+                Size = f.Length,
+                // UTC file times, the form Cleaner compares before it acts.
+                Created = f.CreationTimeUtc.ToFileTimeUtc(),
+                Modified = f.LastWriteTimeUtc.ToFileTimeUtc(),
+                Kind = kind,
+                Exact = exact,
+                Photo = photo,
+            });
+        }
+    }
+
     private void Work()
     {
         // Each worker collects its own list, merged at the end.

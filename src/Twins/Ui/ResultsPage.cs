@@ -301,7 +301,7 @@ public sealed class ResultsPage : PageBase
         toolsBar.Children.Add(_note);
 
         var actions = new List<(string, int)> { ("Recycle Bin", (int)CleanAction.Recycle), ("Move to a folder", (int)CleanAction.Move) };
-        if (!similar) actions.Add(("Replace with hard links", (int)CleanAction.Link));
+        if (!similar) actions.Add(("Replace with hard links", (int)CleanAction.HardLink));
         var how = Kit.Pills(actions.ToArray(), (int)_action, v => { _action = (CleanAction)v; Explain(); });
 
         _clean.Click += async (_, _) => await CleanUp();
