@@ -62,11 +62,9 @@ public sealed class LicenceClient
     public LicenceStatus LoadStatus()
     {
         Directory.CreateDirectory(_folder);
-        if (!File.Exists(TrialFile) || !long.TryParse(File.ReadAllText(TrialFile), out var started))
-        {
-            started = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
-            File.WriteAllText(TrialFile, started.ToString());
-        }
+        if (!File.Exists(TrialFile)) File.WriteAllText(TrialFile, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
+        // A trial file that cannot be read counts as a trial long over.
+        if (!long.TryParse(File.ReadAllText(TrialFile), out var started)) started = 0;
         var ends = DateTimeOffset.FromUnixTimeSeconds(started).AddDays(TrialDays);
         var over = DateTimeOffset.UtcNow >= ends;
         return new LicenceStatus
