@@ -63,8 +63,8 @@ public sealed class LicenceClient
     {
         Directory.CreateDirectory(_folder);
         if (!File.Exists(TrialFile)) File.WriteAllText(TrialFile, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
-        // A trial file that cannot be read counts as a trial long over.
-        if (!long.TryParse(File.ReadAllText(TrialFile), out var started)) started = 0;
+        // A trial file that cannot be read, or whose start is later than now, counts as a trial long over.
+        if (!long.TryParse(File.ReadAllText(TrialFile), out var started) || started < 0 || started > DateTimeOffset.UtcNow.ToUnixTimeSeconds()) started = 0;
         var ends = DateTimeOffset.FromUnixTimeSeconds(started).AddDays(TrialDays);
         var over = DateTimeOffset.UtcNow >= ends;
         return new LicenceStatus

@@ -4,12 +4,19 @@ using Xunit;
 
 namespace Twins.Core.Tests;
 
-/// <summary>Each test gets its own data folder: Paths reads the local application data folder, which XDG_DATA_HOME moves here.</summary>
+/// <summary>
+/// Each test gets its own data folder: Paths reads the local application data folder, which
+/// XDG_DATA_HOME moves here. Where it does not (Windows), the test fails before any Db is opened.
+/// </summary>
 public sealed class DbTests : IDisposable
 {
     private readonly string _home = Directory.CreateTempSubdirectory("twins-db-").FullName;
 
-    public DbTests() => Environment.SetEnvironmentVariable("XDG_DATA_HOME", _home);
+    public DbTests()
+    {
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", _home);
+        Assert.StartsWith(_home, Paths.DataDir);
+    }
 
     public void Dispose()
     {
@@ -25,7 +32,6 @@ public sealed class DbTests : IDisposable
             Assert.True(db.LoadSettings().VerifyBytes);
             db.SaveSettings(new Settings { Roots = ["D:\\Photos"], Rules = (int)Rule.Newest, VerifyBytes = false });
         }
-        Assert.StartsWith(_home, Paths.DbFile);
         using (var db = new Db())
         {
             var s = db.LoadSettings();

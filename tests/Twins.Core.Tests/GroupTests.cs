@@ -58,6 +58,14 @@ public sealed class GroupTests
     }
 
     [Fact]
+    public void Auto_select_keeps_the_name_with_fewer_copy_marks()
+    {
+        var g = Group(("D:\\Music\\Album (2019) - Copy.mp3", 1, 0), ("D:\\Music\\Album (2019).mp3", 1, 0));
+        Assert.Equal(1, AutoSelect.Apply([g], Rule.OriginalName, ""));
+        Assert.Equal(["D:\\Music\\Album (2019).mp3"], g.Files.Where(f => !f.Selected).Select(f => f.Path));
+    }
+
+    [Fact]
     public void Auto_select_leaves_a_group_with_no_copy_in_the_preferred_folder()
     {
         var inside = Group(("C:\\Keep\\x", 1, 0), ("C:\\Other\\x", 1, 9));

@@ -29,7 +29,7 @@ public static partial class AutoSelect
             }
             var order = pick.OrderBy(_ => 0);
             if (rules.HasFlag(Rule.OriginalName))
-                order = order.ThenBy(f => CopyName().IsMatch(Path.GetFileNameWithoutExtension(f.Path)));
+                order = order.ThenBy(f => CopyMarks(Path.GetFileNameWithoutExtension(f.Path)));
             if (rules.HasFlag(Rule.Newest)) order = order.ThenByDescending(f => f.Modified);
             if (rules.HasFlag(Rule.Oldest)) order = order.ThenBy(f => f.Modified);
             if (rules.HasFlag(Rule.ShortestPath)) order = order.ThenBy(f => f.Path.Length);
@@ -41,6 +41,15 @@ public static partial class AutoSelect
             marked++;
         }
         return marked;
+    }
+
+    /// <summary>How many copy marks the name carries: "Album (2019) - Copy" has two, "Album (2019)" one.</summary>
+    private static int CopyMarks(string name)
+    {
+        int marks = 0;
+        for (Match m; (m = CopyName().Match(name)).Success; marks++)
+            name = name.Remove(m.Index, m.Length);
+        return marks;
     }
 
     /// <summary>Marks every copy; the guard on the last kept copy leaves one in each group.</summary>
