@@ -61,12 +61,13 @@ public sealed class LicenceClient
     /// </summary>
     public LicenceStatus LoadStatus()
     {
+        var now = DateTimeOffset.UtcNow;
         Directory.CreateDirectory(_folder);
-        if (!File.Exists(TrialFile)) File.WriteAllText(TrialFile, DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
+        if (!File.Exists(TrialFile)) File.WriteAllText(TrialFile, now.ToUnixTimeSeconds().ToString());
         // A trial file that cannot be read, or whose start is later than now, counts as a trial long over.
-        if (!long.TryParse(File.ReadAllText(TrialFile), out var started) || started < 0 || started > DateTimeOffset.UtcNow.ToUnixTimeSeconds()) started = 0;
+        if (!long.TryParse(File.ReadAllText(TrialFile), out var started) || started < 0 || started > now.ToUnixTimeSeconds()) started = 0;
         var ends = DateTimeOffset.FromUnixTimeSeconds(started).AddDays(TrialDays);
-        var over = DateTimeOffset.UtcNow >= ends;
+        var over = now >= ends;
         return new LicenceStatus
         {
             State = over ? LicenceState.Expired : LicenceState.Trial,
