@@ -14,7 +14,7 @@ namespace Twins
             TsmParent = oParent;
             mNrComponents = 1;
             mComponents = new TsmComponent[mNrComponents];
-            TwinsTest = new Com_0002_0006(null, "TwinsTest");
+            TwinsTest = new Com_0002_0006(this, "TwinsTest");
             mComponents[0] = TwinsTest;
         }
     }

@@ -6,8 +6,8 @@ namespace Twins // startup
 public class Twins
 {
 	/// <summary>
-	/// Switches look like -l=N, -C+, -L-, -S+; other args and unknown letters are ignored. A
-	/// non-numeric level throws from Convert.ToInt32 before the try block.
+	/// Switches look like -l=N, -C+, -L-, -S+; other args, unknown letters and a non-numeric
+	/// level are ignored.
 	/// </summary>
 	static void ArgsHandle(string [] args)
 	{
@@ -20,8 +20,8 @@ public class Twins
 				case 'l':
 					if (arg.Length >= 4 && arg[2] == '=')
 					{
-						int iLevel = Convert.ToInt32(args[i].Substring(3));
-						Tsm.SetLogLevel(iLevel);
+						if (int.TryParse(args[i].Substring(3), out int iLevel))
+							Tsm.SetLogLevel(iLevel);
 					}
 					break;
 				case 'C':

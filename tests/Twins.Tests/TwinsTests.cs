@@ -87,8 +87,8 @@ public class TwinsTests
 		oSystem.Deactivate();
 
 		Assert.Equal(4, TsmRecorder.moUnvisitedStates.Count);
-		Assert.Contains("( TwinsTest > Alice > Twin > TwinMockFsm >> CS_32 >> Asking )", TsmRecorder.moUnvisitedStates.Keys);
-		Assert.Contains("( TwinsTest > Bob > Twin > TwinMockFsm >> CS_32 >> Thinking )", TsmRecorder.moUnvisitedStates.Keys);
+		Assert.Contains("( Xmi > TwinsTest > Alice > Twin > TwinMockFsm >> CS_32 >> Asking )", TsmRecorder.moUnvisitedStates.Keys);
+		Assert.Contains("( Xmi > TwinsTest > Bob > Twin > TwinMockFsm >> CS_32 >> Thinking )", TsmRecorder.moUnvisitedStates.Keys);
 		// 38, 39, 45 and 46 of each twin.
 		Assert.Equal(8, TsmRecorder.moUnvisitedTransitions.Count);
 	}
@@ -195,8 +195,8 @@ public class TwinsTests
 		Tsm.SetLogConsole(true);
 
 		string[] aSeq = File.ReadAllLines(sName + ".seq");
-		Assert.Contains("Comp,( TwinsTest > Bob ),2", aSeq);
-		Assert.Contains("Class,1,( TwinsTest > Alice > Twin )", aSeq);
+		Assert.Contains("Comp,( Xmi > TwinsTest > Bob ),2", aSeq);
+		Assert.Contains("Class,1,( Xmi > TwinsTest > Alice > Twin )", aSeq);
 		Assert.Contains("Call,1,2,CbQuestion", aSeq);
 		Assert.Contains(aSeq, s => s.StartsWith("Native,2,2,( TwinMockFsm  >>  CompoundState  >>  Thinking  )"));
 		Assert.Contains("States: 4", File.ReadAllLines(sName + ".log"));

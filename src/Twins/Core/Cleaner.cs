@@ -250,9 +250,11 @@ public static class Cleaner
     /// <summary>Keeps the whole folder tree under the move folder, so the files stay easy to find.</summary>
     public static string MovedPath(string dest, string source)
     {
-        var root = Path.GetPathRoot(source) ?? "";            // "C:\" or "\\server\share\"
-        var rest = source[root.Length..];
-        // "C:\" gives the folder "C", and "\\server\share\" gives "server\share". For example,
+        var root = Path.GetPathRoot(source) ?? "";            // "C:\" or "\\server\share"
+        // A share's root has no closing separator, so the rest starts with one; a rooted rest
+        // would make Combine drop dest.
+        var rest = source[root.Length..].TrimStart('\\');
+        // "C:\" gives the folder "C", and "\\server\share" gives "server\share". For example,
         // dest "D:\M" with source "C:\a\p.jpg" gives "D:\M\C\a\p.jpg".
         var driveFolder = root.StartsWith(@"\\") ? root.Trim('\\') : root.TrimEnd('\\').TrimEnd(':');
         return Path.Combine(dest, driveFolder, rest);

@@ -22,7 +22,7 @@ public sealed class FoldersPage : PageBase
     public override void Refresh()
     {
         _list.Children.Clear();
-        Twins.Core.ScanResult? scan = Session.Scan;
+        ScanResult? scan = Session.Scan;
         if (scan is null)
         {
             _list.Children.Add(Kit.NoScan("Choose folders on the Scan page and this page fills in from the same scan."));

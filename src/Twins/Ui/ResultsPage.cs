@@ -162,10 +162,11 @@ public sealed class ResultsPage : PageBase
             _alike.Text = "90% or more";
             Add(filters, 22, Kit.T("How alike", 12.5, Kit.Dim), _slider, _alike);
             // The slider regroups only when a drag ends, a key or the mouse is released, not on
-            // every ValueChanged, so dragging does not start a regroup per tick.
+            // every ValueChanged, so dragging does not start a regroup per tick. The mouse-up is
+            // taken even when handled, since a click on the track ends in its repeat button.
             _slider.AddHandler(Thumb.DragCompletedEvent, (DragCompletedEventHandler)(async (_, _) => await Regroup()));
             _slider.KeyUp += async (_, _) => await Regroup();
-            _slider.MouseLeftButtonUp += async (_, _) => await Regroup();
+            _slider.AddHandler(MouseLeftButtonUpEvent, (MouseButtonEventHandler)(async (_, _) => await Regroup()), true);
             // The label follows every tick of the slider, even while dragging, unlike the regroup.
             _slider.ValueChanged += (_, _) => _alike.Text = $"{(int)_slider.Value}% or more";
         }
@@ -414,10 +415,11 @@ public sealed class ResultsPage : PageBase
 
     private async Task Regroup()
     {
-        // Skips the regroup while the page itself sets the slider, and when the value already
+        // Skips the regroup while the page itself sets the slider, while another one runs (the
+        // mouse-up that ends a drag comes after DragCompleted), and when the value already
         // matches the last scan, so a click or key press that leaves the slider where it was does
         // nothing.
-        if (_building || Session.Scan is not { } s || (int)_slider.Value == s.Options.SimilarityPct) return;
+        if (_building || Session.Busy || Session.Scan is not { } s || (int)_slider.Value == s.Options.SimilarityPct) return;
         Say("Regrouping…", false);
         await Session.Regroup((int)_slider.Value);
         Say("");
