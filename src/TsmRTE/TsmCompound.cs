@@ -19,8 +19,7 @@ namespace TsmRTE
 		{
 			// Merge this state's own prospect into the handler before the regions run, so they see
 			// the combined prospect.
-			TsmProspect			p = GetProspect(oHandler.Trigger.PortId, oHandler.Trigger.Command);
-			oHandler.Prospect |= p;
+			oHandler.Prospect |= GetProspect(oHandler.Trigger.PortId, oHandler.Trigger.Command);
 			ExecuteTriggerRegions(oHandler);
 			// The compound's own transitions are tried only when no region took the trigger, so
 			// inner states take priority.

@@ -68,5 +68,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 	} // ExecuteTransition
 
 ////////////////////
-	} // Main
+	} // class
 } // namespace

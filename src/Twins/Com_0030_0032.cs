@@ -36,7 +36,7 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 47:
@@ -46,7 +46,7 @@ namespace Twins
 				// Any index other than 47 is a dispatch error and raises TsmException.
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 	}
 }

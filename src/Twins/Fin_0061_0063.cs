@@ -46,5 +46,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 	} // ExecuteTransition
 
 ////////////////////
-	} // Main
+	} // class
 } // namespace

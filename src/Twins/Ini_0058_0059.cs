@@ -48,5 +48,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 	} // ExecuteTransition
 
 ////////////////////
-	} // Main
+	} // class
 } // namespace

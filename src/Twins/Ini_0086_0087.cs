@@ -27,17 +27,17 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 90:
 				// ( OracleClientPsm >> InitialState ) => ( OracleClientPsm >> Idle )
-				bVs = true;
+				bLoopBreaker = true;
 				break;
 			default:
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 
 	}

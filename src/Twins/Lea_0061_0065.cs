@@ -69,5 +69,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 	} // ExecuteTransition
 
 ////////////////////
-	} // Main
+	} // class
 } // namespace

@@ -110,5 +110,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 	} // ExecuteTransition
 
 ////////////////////
-	} // Main
+	} // class
 } // namespace

@@ -49,7 +49,7 @@ namespace Twins
 		public override TsmRTE.TsmProspect GetProspect(int PortId, int Command)
 		{
 			switch(PortId) {
-			case -1:
+			case TsmRTE.TsmClass.NativePortId:
 				switch(Command) {
 				case 91:
 					return TsmRTE.TsmProspect.OK;
@@ -62,7 +62,7 @@ namespace Twins
 		{
 
 			switch(oHandler.Trigger.PortId) {
-			case -1:
+			case TsmRTE.TsmClass.NativePortId:
 				switch(oHandler.Trigger.Command)
 				{
 				case 91:
@@ -87,7 +87,7 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 90:
@@ -97,7 +97,7 @@ namespace Twins
 				// Leaving Idle must unregister the native trigger before the region moves to
 				// Asking.
 				AtExit(oHandler);
-				bVs=true;
+				bLoopBreaker=true;
 				break;
 			case 92:
 				Tra_0086_0092(oHandler);
@@ -105,7 +105,7 @@ namespace Twins
 			default:
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 	}
 }

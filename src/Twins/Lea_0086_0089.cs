@@ -80,7 +80,7 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 91:
@@ -88,12 +88,12 @@ namespace Twins
 				break;
 			case 92:
 				//( OracleClientPsm >> Asking ) => ( OracleClientPsm >> Idle ) : CbReply
-				bVs = true;
+				bLoopBreaker = true;
 				break;
 			default:
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 	}
 }

@@ -83,7 +83,7 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 100:
@@ -91,7 +91,7 @@ namespace Twins
 				break;
 			case 101:
 				// Leaving Idle by 101 needs no exit action.
-				bVs=true;
+				bLoopBreaker=true;
 				break;
 			case 102:
 				Tra_0096_0102(oHandler);
@@ -99,7 +99,7 @@ namespace Twins
 			default:
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace Twins
         {
             switch (PortId)
             {
-                case -1: switch (Command)
+                case TsmClass.NativePortId: switch (Command)
                     {
                         case 102: return TsmProspect.OK;
                     } break;
@@ -67,7 +67,7 @@ namespace Twins
         {
             switch (oHandler.Trigger.PortId)
             {
-                case -1: switch (oHandler.Trigger.Command)
+                case TsmClass.NativePortId: switch (oHandler.Trigger.Command)
                     {
                         case 102:
                             // The recorded text is a fixed label for the log. MyAsk is not
@@ -173,7 +173,7 @@ namespace Twins
                     {
                         case 1: return TsmProspect.OK;
                     } break;
-                case -1: switch (Command)
+                case TsmClass.NativePortId: switch (Command)
                     {
                         case 102: return TsmProspect.OK;
                     } break;
@@ -760,7 +760,7 @@ namespace Twins
         {
             switch (PortId)
             {
-                case -1: switch (Command)
+                case TsmClass.NativePortId: switch (Command)
                     {
                         case 120: return TsmProspect.OK;
                         case 121: return TsmProspect.OK;
@@ -776,7 +776,7 @@ namespace Twins
         {
             switch (oHandler.Trigger.PortId)
             {
-                case -1: switch (oHandler.Trigger.Command)
+                case TsmClass.NativePortId: switch (oHandler.Trigger.Command)
                     {
                         case 120:
                             TsmRecorder.AddNative("( TwinServerPsm >> Idle ) => ( TwinServerPsm >> Idle ) # CbQuestion(sQuestion);");
@@ -841,7 +841,7 @@ namespace Twins
         {
             switch (PortId)
             {
-                case -1: switch (Command)
+                case TsmClass.NativePortId: switch (Command)
                     {
                         case 120: return TsmProspect.OK;
                         case 121: return TsmProspect.OK;

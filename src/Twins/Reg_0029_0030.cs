@@ -48,7 +48,7 @@ namespace Twins
 		public override TsmRTE.TsmProspect GetProspect(int PortId, int Command)
 		{
 			switch(PortId) {
-			case -1:
+			case TsmRTE.TsmClass.NativePortId:
 				switch(Command) {
 				case 38:
 					return TsmRTE.TsmProspect.OK;
@@ -69,7 +69,7 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 47:
@@ -78,7 +78,7 @@ namespace Twins
 			default:
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 	}
 }

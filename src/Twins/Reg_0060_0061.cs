@@ -139,5 +139,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 
 	} // ExecuteTransition
 ////////////////////
-	} // Main
+	} // class
 } // namespace

@@ -104,5 +104,5 @@ public override bool ExecuteTransition(TsmHandler oHandler) {
 
 	} // ExecuteTransition
 ////////////////////
-	} // Main
+	} // class
 } // namespace

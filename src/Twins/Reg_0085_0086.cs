@@ -57,7 +57,7 @@ namespace Twins
 		public override TsmRTE.TsmProspect GetProspect(int PortId, int Command)
 		{
 			switch(PortId) {
-			case -1:
+			case TsmRTE.TsmClass.NativePortId:
 				switch(Command) {
 				case 91:
 					return TsmRTE.TsmProspect.OK;
@@ -74,7 +74,7 @@ namespace Twins
 		}
 		public override bool ExecuteTransition(TsmRTE.TsmHandler oHandler)
 		{
-			bool bVs=false;
+			bool bLoopBreaker=false;
 			switch(oHandler.Index)
 			{
 			case 90:
@@ -89,7 +89,7 @@ namespace Twins
 			default:
 				throw new TsmRTE.TsmException("Unknown Index "+oHandler.Index);
 			}
-			return bVs;
+			return bLoopBreaker;
 		}
 	}
 }

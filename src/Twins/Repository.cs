@@ -129,8 +129,8 @@ public class Cla_0012_0014 : TsmClass {
     private TsmIPort_ICbOracle Pythia;
     private TsmPSPort mPSMessager;
     /// <summary>
-    /// Last question received. It is null until the first Ask trigger, and then a reply quotes an
-    /// empty string: "This is answer of '' !".
+    /// Last question received. It is null until the first Ask trigger; a reply sent while it is null
+    /// quotes an empty string: "This is answer of '' !".
     /// </summary>
     private string MyAsk;
 
@@ -310,7 +310,7 @@ public class Ini_0030_0031 : TsmPseudo {
 
             case 47:
                 bContinue=true;
-                break;;
+                break;
             default:
                 throw new TsmException ( "Unknown Index "+oHandler.Index );
         }
@@ -349,7 +349,7 @@ public class Ini_0033_0034 : TsmPseudo {
 
             case 37:
                 bContinue=true;
-                break;;
+                break;
             default:
                 throw new TsmException ( "Unknown Index "+oHandler.Index );
         }
@@ -399,12 +399,12 @@ public class Lea_0033_0035 : TsmLeaf {
 
 	public override TsmProspect GetProspect ( int PortId, int Command ) {
 	    switch ( PortId ) {
-	    	case -1:
+	    	case TsmClass.NativePortId:
 	    	switch ( Command ) {
 		        case  38:
 		            return TsmProspect.OK;
             }
-            break; // case -1 PortId
+            break; // case TsmClass.NativePortId
         }
         return TsmProspect.NOK;
     }// Idle
@@ -416,7 +416,7 @@ public class Lea_0033_0035 : TsmLeaf {
 	/// </summary>
 	public override void ExecuteTrigger ( TsmHandler oHandler ) {
 	    switch ( oHandler.Trigger.PortId ) {
-	    	case -1:
+	    	case TsmClass.NativePortId:
 	    	switch ( oHandler.Trigger.Command ) {
 		        case 38:
 		        	TsmRecorder.AddNative("("+" TwinMockFsm "+" >> "+" CompoundState "+" >> "+" Idle "+" ) => ("+" TwinMockFsm "+" >> "+" CompoundState "+" >> "+" Asking "+" ) # "+" pp_Out2.CbQuestion(\"My question?\")"+";");
@@ -588,7 +588,7 @@ public class Reg_0032_0033 : TsmRegion {
     }
     public override TsmProspect GetProspect ( int PortId, int Command ) {
         switch ( PortId ) {
-            case -1:
+            case TsmClass.NativePortId:
                 switch ( Command ) {
                     case  38:
                         return TsmProspect.OK;
@@ -652,7 +652,7 @@ public class Ini_0040_0041 : TsmPseudo {
 
             case 44:
                 bContinue=true;
-                break;;
+                break;
             default:
                 throw new TsmException ( "Unknown Index "+oHandler.Index );
         }
@@ -786,19 +786,19 @@ public class Lea_0040_0043 : TsmLeaf {
 
 	public override TsmProspect GetProspect ( int PortId, int Command ) {
 	    switch ( PortId ) {
-	    	case -1:
+	    	case TsmClass.NativePortId:
 	    	switch ( Command ) {
 		        case  46:
 		            return TsmProspect.OK;
             }
-            break; // case -1 PortId
+            break; // case TsmClass.NativePortId
         }
         return TsmProspect.NOK;
     }// Thinking
 
 	public override void ExecuteTrigger ( TsmHandler oHandler ) {
 	    switch ( oHandler.Trigger.PortId ) {
-	    	case -1:
+	    	case TsmClass.NativePortId:
 	    	switch ( oHandler.Trigger.Command ) {
 		        case 46:
 		        	TsmRecorder.AddNative("("+" TwinMockFsm "+" >> "+" CompoundState "+" >> "+" Thinking "+" ) => ("+" TwinMockFsm "+" >> "+" CompoundState "+" >> "+" Answered "+" ) # "+" pp_Out2.CbAnswer(\"My answer!\")"+";");
@@ -885,7 +885,7 @@ public class Reg_0032_0040 : TsmRegion {
     /// </summary>
     public override TsmProspect GetProspect ( int PortId, int Command ) {
         switch ( PortId ) {
-            case -1:
+            case TsmClass.NativePortId:
                 switch ( Command ) {
                     case  46:
                         return TsmProspect.OK;
