@@ -35,11 +35,11 @@ public static class Cleaner
             // Every mark in a similar group counts as unlinkable, and none of it goes into the
             // totals.
             if (action == CleanAction.HardLink && g.Similar) { s.CannotLink += marks.Count; continue; }
-            var keepAlways = g.Files.First(f => !f.Selected);
+            var keep = g.Files.First(f => !f.Selected);
             bool countedGroup = false;
             foreach (var f in marks)
             {
-                if (action == CleanAction.HardLink && !CanLink(f, keepAlways)) { s.CannotLink++; continue; }
+                if (action == CleanAction.HardLink && !CanLink(f, keep)) { s.CannotLink++; continue; }
                 s.Files++;
                 s.Bytes += f.Size;
                 // A missing folder leaves cur at (0, 0), so the first file gives (1, Size).
@@ -89,7 +89,7 @@ public static class Cleaner
         if (action == CleanAction.Move)
         {
             dest = Walker.Normalise(dest);
-            if (Skip.SystemLocation(dest) is { } sysHome)
+            if (Skip.SystemLocation(dest) is not null)
                 throw new InvalidOperationException(
                     "The folder to move files to is in a system location. Choose another folder.");
             Directory.CreateDirectory(dest);
@@ -212,8 +212,7 @@ public static class Cleaner
                 {
                     cancel.ThrowIfCancellationRequested();
                     progress?.Invoke(++n, doomed.Count, $"Linking {f.Name}");
-                    var completed = Link(f.Path, keep.Path);
-                    if (completed is { } why) { SkipFile(f, why); continue; }
+                    if (Link(f.Path, keep.Path) is { } why) { SkipFile(f, why); continue; }
                     records.Add(new CleanupItem(0, f.Path, keep.Path, f.Size, "linked"));
                     removed.Add(f);
                 }

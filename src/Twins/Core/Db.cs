@@ -152,7 +152,7 @@ public sealed class Db : IDisposable
                 full.Value = (object?)f.Full?.Bytes() ?? DBNull.Value;
                 // A missing perceptual hash is stored as NULL, which is how LoadHashes tells
                 // "never computed" apart from a hash of zero.
-                phash.Value = (object?)f.PHash != null ? (long)f.PHash.Value : DBNull.Value;
+                phash.Value = f.PHash != null ? (long)f.PHash.Value : DBNull.Value;
                 dhash.Value = (long)f.DHash;
                 rgb.Value = f.Rgb;
                 pw.Value = f.PixelW;

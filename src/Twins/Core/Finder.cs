@@ -107,7 +107,7 @@ public static partial class Finder
             {
                 // A file whose full hash is already known, from the cache or from a file of up to
                 // two blocks, is counted at once and not read again.
-                if (f.Full.HasValue) Took(f);
+                if (f.Full.HasValue) Tally(f);
                 else job.Add(f);
             }
             Interlocked.Exchange(ref p.BytesToHash, job.Sum(f => f.Size));
@@ -122,7 +122,7 @@ public static partial class Finder
                     f.Dirty = true;
                     touched.Add(f);
                     Interlocked.Increment(ref p.Hashed);
-                    Took(f);
+                    Tally(f);
                 }
                 catch (Exception e) when (e is IOException or UnauthorizedAccessException)
                 {
@@ -166,9 +166,9 @@ public static partial class Finder
                 Each(todo, Math.Clamp(Environment.ProcessorCount - 1, 2, 8), f =>
                 {
                     p.Current = f.Path;
-                    if (Similar.Fingerprint(f.Path) is var (h, d, rgb, w, hh))
+                    if (Similar.Fingerprint(f.Path) is var (ph, dh, rgb, w, h))
                     {
-                        f.PHash = h; f.DHash = d; f.Rgb = rgb; f.PixelW = w; f.PixelH = hh;
+                        f.PHash = ph; f.DHash = dh; f.Rgb = rgb; f.PixelW = w; f.PixelH = h;
                         f.Dirty = true;
                         touched.Add(f);
                     }
@@ -196,7 +196,7 @@ public static partial class Finder
             p.Stage = "Done";
             return result;
 
-            void Took(FileItem f)
+            void Tally(FileItem f)
             {
                 // The first file with a given size and full hash only opens the count; each later
                 // one is a duplicate whose size could be freed. Three equal files of 10 bytes give

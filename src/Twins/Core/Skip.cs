@@ -109,7 +109,7 @@ public static class Skip
 
         for (string? current = full; current is not null; current = Path.GetDirectoryName(current))
         {
-            if (current.Length <= 3 && current.Length >= 2 && current[1] == ':')
+            if (IsDriveRoot(current))
             {
                 break;
             }
@@ -119,11 +119,10 @@ public static class Skip
             {
                 break;
             }
-            var pname = Path.GetFileName(current);
-            var ppath = current;
-            if (IsSystemFolder(parent.TrimEnd('\\'), pname, ppath))
+            var name = Path.GetFileName(current);
+            if (IsSystemFolder(parent.TrimEnd('\\'), name, current))
             {
-                return ppath;
+                return current;
             }
         }
         return null;
