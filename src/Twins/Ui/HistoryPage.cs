@@ -107,7 +107,7 @@ public sealed class HistoryPage : PageBase
                 showFiles.Content = files.Visibility == Visibility.Visible ? "Hide the files" : "Show the files";
             };
 
-            var actions = new StackPanel { Orientation = System.Windows.Controls.Orientation.Horizontal, Margin = new Thickness(0, 8, 0, 0) };
+            var actions = new StackPanel { Orientation = Orientation.Horizontal, Margin = new Thickness(0, 8, 0, 0) };
             actions.Children.Add(showFiles);
             // Only folder moves that have not been undone can be reversed here; recycled files
             // come back through the bin and hard links lose nothing.

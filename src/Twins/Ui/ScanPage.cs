@@ -143,12 +143,12 @@ public sealed class ScanPage : PageBase
 
     private void BuildPills()
     {
-        var groups = new List<(string, int)> { ("All files", -1) };
+        var kinds = new List<(string, int)> { ("All files", -1) };
         // Kinds.Names[0] is skipped and "All files" (-1) takes its place at the front of the pill
         // list.
-        for (var i = 1; i < Kinds.Names.Length; i++) groups.Add((Kinds.Names[i], i));
+        for (var i = 1; i < Kinds.Names.Length; i++) kinds.Add((Kinds.Names[i], i));
         _pillHolder.Children.Clear();
-        _pillHolder.Children.Add(Kit.Pills(groups.ToArray(), _type, v => { _type = v; Save(); }));
+        _pillHolder.Children.Add(Kit.Pills(kinds.ToArray(), _type, v => { _type = v; Save(); }));
     }
 
     private void AddRoots(IEnumerable<string> folders)
